@@ -1,0 +1,123 @@
+using Hangfire;
+using Microsoft.Extensions.Configuration;
+using GALREVAN.NotificationService.Business;
+using GALREVAN.News.Business.SitemapGenerators;
+using GALREVAN.NewsMng.Business;
+using GALREVAN.NewsMng.Business.NewsTracking;
+using GALREVAN.NotificationService.Models;
+using GALREVAN.Framework.Business;
+using GALREVAN.Framework.Constants;
+using GALREVAN.Identity.Common;
+using GALREVAN.NewsMng.Business.Models;
+using GALREVAN.TrackingMng.Business.Models;
+
+/// <summary>
+/// Registers the recurring jobs. Each registration uses a fixed job id, so running these methods
+/// again replaces the existing schedule rather than adding a second one.
+/// </summary>
+public static class CronJobService
+{
+    private const int defaultJobInterval = 17;
+    private const int timeOffset = 7;
+
+    public static void RunCronJobNews(IConfiguration configuration, INotificationService notificationService, ISitemapService sitemapService)
+    {
+        Guid appId = Guid.Parse(configuration["Appsettings:ApplicationId"]);
+        int jobInterval = GetJobInterval(configuration);
+
+        // The date is computed once at registration and is captured in the job's serialized
+        // arguments. Every monthly run deletes the same month until the jobs are registered again.
+        var firstDateOfThreeMonthsAgo = GetFirstDateOfThreeMonthsAgo();
+        RecurringJob.AddOrUpdate("ClearNotificationScheduleJob", () => notificationService.DeleteManyAsync(appId, new NotificationQueryModel
+        {
+            DateFrom = firstDateOfThreeMonthsAgo,
+            DateTo = firstDateOfThreeMonthsAgo.AddMonths(1).AddDays(-1)
+        }), Cron.Monthly);
+
+        RecurringJob.AddOrUpdate("GenerateSitemapScheduleJob", () => sitemapService.GenerateSitemap(appId), Cron.Daily);
+    }
+
+    public static void RunCronJobNewsTracking(IConfiguration configuration, INewsTrackingService newsTrackingService)
+    {
+        var (appIdVi, appIdEn, propertyIdVi, propertyIdEn) = GetGoogleAnalyticsSettings(configuration);
+        int jobInterval = GetJobInterval(configuration);
+
+        // Like the cleanup window, this date is fixed when the job is registered. It is not
+        // recomputed on each daily run.
+        var yesterday = DateTime.Now.AddDays(-1).AddHours(timeOffset);
+
+        RecurringJob.AddOrUpdate(
+            "JobInsertDataNewsTrackingVI",
+            () => newsTrackingService.SaveAsync(appIdVi, new NewsTrackingRequestModel
+            {
+                FromDate = yesterday,
+                ToDate = yesterday,
+                PropertyId = propertyIdVi,
+            }, CreateRequestUser(appIdVi)),
+            $"0 {jobInterval + 1} * * *");
+
+        RecurringJob.AddOrUpdate(
+            "JobInsertDataNewsTrackingEN",
+            () => newsTrackingService.SaveAsync(appIdEn, new NewsTrackingRequestModel
+            {
+                FromDate = yesterday,
+                ToDate = yesterday,
+                PropertyId = propertyIdEn,
+            }, CreateRequestUser(appIdEn)),
+            $"0 {jobInterval} * * *");
+    }
+
+    public static void RunCronJobUpdatePageViews(IConfiguration configuration, IArticleService articleService)
+    {
+        var (appIdVi, appIdEn, _, _) = GetGoogleAnalyticsSettings(configuration);
+        int jobInterval = GetJobInterval(configuration);
+
+        var fromDate = DateTime.Now.AddDays(-1).AddHours(timeOffset);
+
+        RecurringJob.AddOrUpdate(
+            "JobUpdatePageViewsEN",
+            () => articleService.UpdatePageViewsAsync(appIdEn, fromDate, CreateRequestUser(appIdEn)),
+            $"0 {jobInterval + 2} * * *");
+
+        RecurringJob.AddOrUpdate(
+            "JobUpdatePageViewsVI",
+            () => articleService.UpdatePageViewsAsync(appIdVi, fromDate, CreateRequestUser(appIdVi)),
+            $"0 {jobInterval + 3} * * *");
+    }
+
+    private static int GetJobInterval(IConfiguration configuration)
+    {
+        // A missing or non-numeric JobInterval falls back to 17. The value is used directly as a
+        // cron hour.
+        if (!int.TryParse(configuration["JobInterval"], out int jobInterval))
+        {
+            jobInterval = defaultJobInterval;
+        }
+
+        return jobInterval;
+    }
+
+    private static DateTime GetFirstDateOfThreeMonthsAgo()
+    {
+        // AddMonths(-2) from the current UTC month, then clamped to day 1. In May this gives 1
+        // March.
+        var date = DateTime.UtcNow.AddMonths(-2);
+        return new DateTime(date.Year, date.Month, 1);
+    }
+
+    private static (Guid, Guid, string, string) GetGoogleAnalyticsSettings(IConfiguration configuration)
+    {
+        // Guid.Parse throws if either application id is missing or malformed, so registration
+        // fails at startup rather than at run time.
+        return (
+            Guid.Parse(configuration["GoogleAnalyticsSettings:NewspaperVI:ApplicationId"]),
+            Guid.Parse(configuration["GoogleAnalyticsSettings:NewspaperEN:ApplicationId"]),
+            configuration["GoogleAnalyticsSettings:NewspaperVI:PropertyId"],
+            configuration["GoogleAnalyticsSettings:NewspaperEN:PropertyId"]
+        );
+    }
+
+
+    private static RequestUser CreateRequestUser(Guid appId) =>
+        RequestUserUtils.CreateRequestUser(appId, Constants.UserConstants.InternalSystemUserId, "InternalSystem");
+}
