@@ -99,9 +99,9 @@ public static class CronJobService
 
     private static DateTime GetFirstDateOfThreeMonthsAgo()
     {
-        // AddMonths(-2) from the current UTC month, then clamped to day 1. In May this gives 1
-        // March.
-        var date = DateTime.UtcNow.AddMonths(-2);
+        // AddMonths(-3) from the current UTC month, then clamped to day 1. In May this gives 1
+        // February.
+        var date = DateTime.UtcNow.AddMonths(-3);
         return new DateTime(date.Year, date.Month, 1);
     }
 

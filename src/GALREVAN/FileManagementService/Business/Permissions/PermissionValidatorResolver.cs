@@ -1,0 +1,5 @@
+namespace GALREVAN.FileManagementService.Business.Permissions;
+
+public interface IPermissionValidatorResolver;
+
+public class PermissionValidatorResolver : IPermissionValidatorResolver;

@@ -1,0 +1,3 @@
+namespace GALREVAN.FileManagementService.Entities;
+
+public record FileEntity(Guid Id, Guid ApplicationId, string FileName);

@@ -1,0 +1,3 @@
+namespace GALREVAN.Framework.Business;
+
+public record RequestUser(Guid ApplicationId, Guid UserId, string UserName);

@@ -1,0 +1,3 @@
+namespace GALREVAN.News.Business.Models;
+
+public record CrawlImageRequestModel(string Url);

@@ -1,0 +1,3 @@
+namespace GALREVAN.NewsMng.Business.Models;
+
+public record Article(string Url);
