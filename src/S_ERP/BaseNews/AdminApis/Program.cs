@@ -16,6 +16,7 @@ namespace S_ERP.BaseNews.AdminApis;
 
             builder.Services.AddControllers();
             builder.Services.AddApiVersioning();
+            builder.Services.AddVersionedApiExplorer(o => { o.GroupNameFormat = "'v'V"; o.SubstituteApiVersionInUrl = true; });
             builder.Services.AddDbContext<DbContext>(o => o.UseSqlite(builder.Configuration.GetConnectionString("Default")));
             builder.Services.AddHangfire(c => c.UseInMemoryStorage());
             builder.Services.AddHangfireServer();

@@ -14,7 +14,6 @@ public class NewsTrackingService(HttpClient httpClient, DbContext context, IConf
 {
     public async Task SaveAsync(Guid appId, NewsTrackingRequestModel model, RequestUser requestUser)
     {
-        // Google Analytics Data API: page views per page of the property on the dates.
         var response = await httpClient.PostAsJsonAsync($"{configuration["GoogleAnalyticsSettings:BaseUrl"]}v1beta/properties/{model.PropertyId}:runReport", new
         {
             dateRanges = new[] { new { startDate = model.FromDate.ToString("yyyy-MM-dd"), endDate = model.ToDate.ToString("yyyy-MM-dd") } },
