@@ -1,5 +1,4 @@
-// Stand-in for the Google Analytics Data API's runReport, for trying the tracking jobs on this machine:
-// sums, per pageLocation, the views that the --Data JSON file lists for the property within the asked dates.
+// Stand-in for the Google Analytics Data API's runReport: sums per pageLocation the --Data file's views of the property and dates.
 #:sdk Microsoft.NET.Sdk.Web
 #:property PublishAot=false
 using System.Text.Json;

@@ -21,7 +21,7 @@ public class JobTests
         .UseSetting("FileSettings:BaseUrl", Dir)
         .ConfigureTestServices(s => s.ConfigureHttpClientDefaults(h => h.ConfigurePrimaryHttpMessageHandler(() => new Handler()))));
 
-    // Answers for the image host and, with one report row of 5 views for "u1", for Google Analytics.
+    // Answers for the image host and, with 5 views of "u1", for Google Analytics.
     class Handler : HttpMessageHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token) => Task.FromResult(

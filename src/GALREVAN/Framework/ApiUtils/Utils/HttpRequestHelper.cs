@@ -8,7 +8,6 @@ public interface IHttpRequestHelper
     Guid? GetApplicationId(HttpRequest request);
 }
 
-// The gateway sets these headers after sign-in.
 public class HttpRequestHelper : IHttpRequestHelper
 {
     public RequestUser GetRequestUser(HttpRequest request) =>
