@@ -14,8 +14,9 @@ using GALREVAN.TrackingMng.Business.Models;
 /// <summary>
 /// Registers the recurring jobs. Each registration uses a fixed job id, so running these methods
 /// again replaces the existing schedule rather than adding a second one.
+/// Hangfire creates an instance for each run, which sets the dates of that run.
 /// </summary>
-public static class CronJobService
+public class CronJobService(INotificationService notificationService, INewsTrackingService newsTrackingService, IArticleService articleService)
 {
     private const int defaultJobInterval = 17;
     private const int timeOffset = 7;
@@ -25,16 +26,19 @@ public static class CronJobService
         Guid appId = Guid.Parse(configuration["Appsettings:ApplicationId"]);
         int jobInterval = GetJobInterval(configuration);
 
-        // The date is computed once at registration and is captured in the job's serialized
-        // arguments. Every monthly run deletes the same month until the jobs are registered again.
+        RecurringJob.AddOrUpdate("ClearNotificationScheduleJob", (CronJobService job) => job.ClearNotifications(appId), Cron.Monthly);
+
+        RecurringJob.AddOrUpdate("GenerateSitemapScheduleJob", () => sitemapService.GenerateSitemap(appId), Cron.Daily);
+    }
+
+    public Task<int> ClearNotifications(Guid appId)
+    {
         var firstDateOfThreeMonthsAgo = GetFirstDateOfThreeMonthsAgo();
-        RecurringJob.AddOrUpdate("ClearNotificationScheduleJob", () => notificationService.DeleteManyAsync(appId, new NotificationQueryModel
+        return notificationService.DeleteManyAsync(appId, new NotificationQueryModel
         {
             DateFrom = firstDateOfThreeMonthsAgo,
             DateTo = firstDateOfThreeMonthsAgo.AddMonths(1).AddDays(-1)
-        }), Cron.Monthly);
-
-        RecurringJob.AddOrUpdate("GenerateSitemapScheduleJob", () => sitemapService.GenerateSitemap(appId), Cron.Daily);
+        });
     }
 
     public static void RunCronJobNewsTracking(IConfiguration configuration, INewsTrackingService newsTrackingService)
@@ -42,29 +46,28 @@ public static class CronJobService
         var (appIdVi, appIdEn, propertyIdVi, propertyIdEn) = GetGoogleAnalyticsSettings(configuration);
         int jobInterval = GetJobInterval(configuration);
 
-        // Like the cleanup window, this date is fixed when the job is registered. It is not
-        // recomputed on each daily run.
-        var yesterday = DateTime.Now.AddDays(-1).AddHours(timeOffset);
-
         RecurringJob.AddOrUpdate(
             "JobInsertDataNewsTrackingVI",
-            () => newsTrackingService.SaveAsync(appIdVi, new NewsTrackingRequestModel
+            (CronJobService job) => job.SaveNewsTracking(appIdVi, new NewsTrackingRequestModel
             {
-                FromDate = yesterday,
-                ToDate = yesterday,
                 PropertyId = propertyIdVi,
             }, CreateRequestUser(appIdVi)),
             $"0 {jobInterval + 1} * * *");
 
         RecurringJob.AddOrUpdate(
             "JobInsertDataNewsTrackingEN",
-            () => newsTrackingService.SaveAsync(appIdEn, new NewsTrackingRequestModel
+            (CronJobService job) => job.SaveNewsTracking(appIdEn, new NewsTrackingRequestModel
             {
-                FromDate = yesterday,
-                ToDate = yesterday,
                 PropertyId = propertyIdEn,
             }, CreateRequestUser(appIdEn)),
             $"0 {jobInterval} * * *");
+    }
+
+    public Task SaveNewsTracking(Guid appId, NewsTrackingRequestModel model, RequestUser requestUser)
+    {
+        var yesterday = DateTime.Now.AddDays(-1).AddHours(timeOffset);
+        model.FromDate = model.ToDate = yesterday;
+        return newsTrackingService.SaveAsync(appId, model, requestUser);
     }
 
     public static void RunCronJobUpdatePageViews(IConfiguration configuration, IArticleService articleService)
@@ -72,17 +75,21 @@ public static class CronJobService
         var (appIdVi, appIdEn, _, _) = GetGoogleAnalyticsSettings(configuration);
         int jobInterval = GetJobInterval(configuration);
 
-        var fromDate = DateTime.Now.AddDays(-1).AddHours(timeOffset);
-
         RecurringJob.AddOrUpdate(
             "JobUpdatePageViewsEN",
-            () => articleService.UpdatePageViewsAsync(appIdEn, fromDate, CreateRequestUser(appIdEn)),
+            (CronJobService job) => job.UpdatePageViews(appIdEn),
             $"0 {jobInterval + 2} * * *");
 
         RecurringJob.AddOrUpdate(
             "JobUpdatePageViewsVI",
-            () => articleService.UpdatePageViewsAsync(appIdVi, fromDate, CreateRequestUser(appIdVi)),
+            (CronJobService job) => job.UpdatePageViews(appIdVi),
             $"0 {jobInterval + 3} * * *");
+    }
+
+    public Task UpdatePageViews(Guid appId)
+    {
+        var fromDate = DateTime.Now.AddDays(-1).AddHours(timeOffset);
+        return articleService.UpdatePageViewsAsync(appId, fromDate, CreateRequestUser(appId));
     }
 
     private static int GetJobInterval(IConfiguration configuration)
