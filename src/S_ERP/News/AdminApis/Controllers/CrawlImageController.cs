@@ -29,7 +29,7 @@ namespace S_ERP.News.AdminApis.Controllers
 
         [HttpPost]
         [ProducesResponseType(typeof(int), 200)]
-        public virtual async Task<IActionResult> ClearCacheAsync([FromBody] CrawlImageRequestModel model)
+        public virtual async Task<IActionResult> CrawlImageAsync([FromBody] CrawlImageRequestModel model)
         {
             var result = await ExecuteFunction(async (actor, appId) =>
             {
