@@ -32,7 +32,7 @@ namespace S_ERP.BaseNews.AdminApis;
             {
                 T Get<T>() => scope.ServiceProvider.GetRequiredService<T>();
                 Get<DbContext>().Database.ExecuteSqlRaw(File.ReadAllText(Path.Combine(app.Environment.ContentRootPath, "schema.sql")));
-                // Sets JobStorage.Current, which the static RecurringJob calls need.
+                // Sets JobStorage.Current, which RecurringJob needs.
                 Get<IGlobalConfiguration>();
                 CronJobService.RunCronJobNews(app.Configuration, Get<INotificationService>(), Get<ISitemapService>());
                 CronJobService.RunCronJobNewsTracking(app.Configuration, Get<INewsTrackingService>());

@@ -28,7 +28,7 @@ namespace S_ERP.News.AdminApis.Controllers
         }
 
         [HttpPost]
-        [ProducesResponseType(typeof(int), 200)]
+        [ProducesResponseType(typeof(int), StatusCodes.Status200OK)]
         public virtual async Task<IActionResult> CrawlImageAsync([FromBody] CrawlImageRequestModel model)
         {
             var result = await ExecuteFunction(async (actor, appId) =>
